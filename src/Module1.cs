@@ -1,0 +1,175 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace PersistentMon
+{
+    internal unsafe partial class Module1
+    {
+        #region Public Methods
+        internal static void CloseVPNConn(CallConnRAS* RASConnStatus)
+        {
+             Module1.RasHangUpA(RASConnStatus->hrasConn);
+             // StartRASConn treats a null handle as no open connection.
+             RASConnStatus->hrasConn = null;
+        }
+        internal static bool StartRASConn(CallConnRAS* RASConnStatus)
+        {
+            // This assumes the first open form is the Form1 instance. The cast throws otherwise,
+            // and the index throws if no form is open.
+            Form1 myWinform = (Form1)Application.OpenForms[0];
+            // An existing connection is hung up first, so its handle is not overwritten while it
+            // is still open.
+            if (RASConnStatus->hrasConn != null) { Module1.RasHangUpA(RASConnStatus->hrasConn); RASConnStatus->hrasConn = null;}
+
+            // RasDialA requires the output handle to be null on entry.
+            RASConnStatus->hrasConn = null;
+            // CallConnRAS is handed to RasDialA as the dial parameters, so its layout must begin
+            // with the RASDIALPARAMSA fields. A null notifier makes the dial synchronous, and zero
+            // means connected.
+            if (Module1.RasDialA(null, null, (tagRASDIALPARAMSA*)RASConnStatus, 0, null, &RASConnStatus->hrasConn) == 0)
+            {
+                // The event is manual-reset, so a signal left from the previous connection would
+                // stay set. Clearing it before registering keeps that old signal from reading as a
+                // fresh notification.
+                Module1.ResetEvent(RASConnStatus->hConnEvent);
+                Module1.RasConnectionNotificationA(RASConnStatus->hrasConn, RASConnStatus->hConnEvent, 10u);
+                Module1.SetEvent(RASConnStatus->hDisrestarEvent);
+                myWinform.SetImageConnectionAsUp(RASConnStatus->ConnEntryIndex);
+                return true;
+            }
+            else { return false; }
+        }
+        internal static uint MyRASDial(CallConnRAS* RASConnStatus, void* lpParameter)
+        {
+            RASConnStatus->hrasConn = null;
+            // Returns 0 on success and 1 on failure. Unlike StartRASConn, it neither hangs up an
+            // old handle nor registers for notification.
+            if (Module1.RasDialA(null, null, (tagRASDIALPARAMSA*)RASConnStatus, 0, null, &RASConnStatus->hrasConn) != 0)
+            {
+                return 1;
+            }
+            else
+            {
+                return 0;
+            }
+        }
+        internal static bool fillXMLDocWithAlertStructAndSave(XmlDocument xmlConfDocument, AlertConnectionOption* alertConnection)
+        {
+            String tmpSaveString;
+            // Only 1 is saved as "si"; any other value is saved as "no".
+            if (alertConnection->active == 1) { tmpSaveString = "si"; } else { tmpSaveString = "no"; }
+            // SelectSingleNode returns null for a missing node, so every //alert child must
+            // already exist in the document.
+            xmlConfDocument.SelectSingleNode("//alert/active").InnerXml = tmpSaveString;
+            // new string(char*) reads up to the first null character, so each buffer must be
+            // null-terminated.
+            xmlConfDocument.SelectSingleNode("//alert/helper").InnerXml = new string(alertConnection->helper);
+            xmlConfDocument.SelectSingleNode("//alert/after").InnerXml = Convert.ToString(alertConnection->after);
+            xmlConfDocument.SelectSingleNode("//alert/email_alert").InnerXml = new string(alertConnection->email_alert);
+            xmlConfDocument.SelectSingleNode("//alert/account").InnerXml = new string(alertConnection->account);
+            xmlConfDocument.SelectSingleNode("//alert/password").InnerXml = new string(alertConnection->password);
+            xmlConfDocument.SelectSingleNode("//alert/smtp").InnerXml = new string(alertConnection->smtp);
+
+            try 
+            {
+                // The relative path resolves against the current working directory.
+                xmlConfDocument.Save("VPN_confs.xml");
+                MessageBox.Show("Salvataggio eseguito con successo!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return true;
+            }
+            catch (XmlException myExc) 
+            {
+                MessageBox.Show("Problemi durante il salvataggio dei dati!" + "\r\n" + "Errore: " + myExc.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false; 
+            }
+        }
+        /// <summary>
+        /// Windows Forms needs a single-threaded apartment on the UI thread.
+        /// </summary>
+        [STAThread]
+        internal static int main(String[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Form1());
+            return 0;
+        }
+        #endregion
+
+        internal static uint StarterMonitor(void* RASConn)
+        {
+            CallConnRAS* connection = (CallConnRAS*)RASConn;
+            ((tagRASDIALPARAMSA*)connection)->dwSize = 1060;
+            connection->hrasConn = null;
+
+            // The event is manual-reset, starts unsignaled and is unnamed. It stays signaled until
+            // ResetEvent is called.
+            connection->hConnEvent = Module1.CreateEventA(null, 1, 0, null);
+            if (!ExecuteRASConn(connection))
+            {
+                // This sets the same event that RasConnectionNotificationA signals, so a failed
+                // first dial is reported the same way a notification would be.
+                Module1.SetEvent(connection->hConnEvent);
+            }
+             
+            LoopForConnStatus(connection, 0);  
+            return 1;
+        }
+
+        #region Windows API Code
+
+        [DllImport("ras.dll", SetLastError = true)]
+        public static unsafe extern UInt32 RasEnumEntriesA(sbyte* reserved, sbyte* lpszPhonebook, tagRASENTRYNAMEA* lprasentryname, UInt32* lpcb, UInt32* lpcEntries);
+
+        [DllImport("Kernel32.dll", SetLastError = true)]
+        public static unsafe extern void* CreateEventA(_SECURITY_ATTRIBUTES* lpEventAttributes, Int32 bManualReset, Int32 bInitialState, sbyte* lpName);
+
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct _SECURITY_ATTRIBUTES
+        {
+            public Int32 nLength;
+            public void* POINTER_lpSecurityDescriptor;
+            public Int32 bInheritHandle;
+        }
+
+        [DllImport("Kernel32.dll", SetLastError = true)]
+        public static unsafe extern Int32 CloseHandle(void* hObject);
+
+        [DllImport("Kernel32.dll", SetLastError = true)]
+        public unsafe static extern UInt32 WaitForMultipleObjects(UInt32 nCount, void** lpHandles, Int32 bWaitAll, UInt32 dwMilliseconds);
+
+        [DllImport("Kernel32.dll", SetLastError = true)]
+        public static extern void Sleep(UInt32 p0);
+
+        [DllImport("Shell32.dll", SetLastError = true)]
+        public unsafe static extern HINSTANCE__* ShellExecuteA(HWND__* hwnd, sbyte* lpOperation, sbyte* lpFile, sbyte* lpParameters, sbyte* lpDirectory, System.Int32 nShowCmd);
+
+        [DllImport("msvcrt.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        public unsafe static extern sbyte* strncpy(sbyte* dest, sbyte* src, uint Length);
+
+        [DllImport("RasApi32.dll", SetLastError=true)]
+        public unsafe static extern UInt32 RasDialA(tagRASDIALEXTENSIONS* p0, sbyte* p1, tagRASDIALPARAMSA* p2, UInt32 p3, void* p4, HRASCONN__** p5);
+
+        [DllImport("Kernel32.dll", SetLastError=true)]
+        public unsafe static extern Int32 SetEvent(void* p0);
+
+        [DllImport("RasApi32.dll", SetLastError=true)]
+        public unsafe static extern UInt32 RasConnectionNotificationA(HRASCONN__* p0, void* p1, UInt32 p2);
+    
+        [DllImport("Kernel32.dll", SetLastError=true)]
+        public unsafe static extern Int32 ResetEvent(void* p0);
+
+        [DllImport("RasApi32.dll", SetLastError = true)]
+        public unsafe static extern UInt32 RasHangUpA(HRASCONN__* p0);
+
+        [DllImport("Kernel32.dll", SetLastError = true)]
+        public static unsafe extern UInt32 WaitForSingleObject(void* p0, UInt32 p1);
+
+        [DllImport("RasApi32.dll", SetLastError = true)]
+        public unsafe static extern UInt32 RasGetCredentialsA(sbyte* p0, sbyte* p1, tagRASCREDENTIALSA* p2);
+
+        #endregion
+    }
+}

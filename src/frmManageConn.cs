@@ -1,0 +1,234 @@
+using System;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace PersistentMon
+{
+    public partial class frmManageConn : System.Windows.Forms.Form
+    {
+
+        public frmManageConn()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Clear Forms
+        /// </summary>
+        public void clearForms()
+        {   
+            cmbVPN.Items.Clear();
+            cmbAlertConn.Items.Clear();
+            chkBringUp.Checked = false;
+            chkAlertActive.Checked = false;
+            txtEmail.Text = String.Empty;
+            txtPassword.Text = String.Empty;
+            txtServerSMTP.Text = String.Empty;
+            decimal val1;
+            decimal val2;
+            decimal val3;
+            val1 = numIntervalPromemoria.Minimum;
+            // Each numeric box is reset to its Minimum because Value must stay within range.
+            numIntervalPromemoria.Value = val1;
+            val2 = numIntervalRetry.Minimum;
+            numIntervalRetry.Value = val2;
+            val3 = numRetryAlert.Minimum;
+            numRetryAlert.Value = val3;
+            // Save stays disabled until a connection's values are loaded again.
+            cmdSaveConnOption.Enabled = false;
+        }
+
+        #region variabili private
+        private XmlDocument m_xmlConf;
+        #endregion
+
+        #region metodi public
+        public void SetXMLConfigDoc(XmlDocument doc)
+        {
+            // The form keeps and edits the caller's document instance, so the caller sees edits
+            // even before they are saved.
+            m_xmlConf = doc;
+        }
+        #endregion
+
+        #region metodi per la chiusura di frmManageConn
+        private void cmdClose_Click(object sender, EventArgs e)
+        {
+            this.Hide();
+        }
+        #endregion
+
+        private void frmManageConn_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            //frmManageConn da nascondere invece che da chiudere
+            this.Hide();
+            // Closing is cancelled and the form only hidden, so the same instance and its loaded
+            // state can be shown again.
+            e.Cancel = true;
+        }
+
+        private void cmbVPN_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // The combo index is used as a position among all conn elements in document order, so
+            // the list must be filled in that same order. SetXMLConfigDoc must have been called
+            // before any selection.
+            XmlNode node = m_xmlConf.SelectNodes("//conn").Item(cmbVPN.SelectedIndex);
+            decimal result = 0;
+            cmdSaveConnOption.Enabled = false;
+
+            if (node != null && cmbVPN.SelectedIndex != -1)
+            {
+                // Attribute positions are fixed: 0 is the connection name, 1 the bring-up flag, 2
+                // the retry interval, 3 the reminder interval. Any flag text containing "si"
+                // counts as on.
+                if (node.Attributes.Item(1).Value.Contains("si") == true)
+                {
+                    chkBringUp.Checked = true;
+                }
+                else
+                {
+                    chkBringUp.Checked = false;
+                }
+                if (!Decimal.TryParse(node.Attributes.Item(2).Value, out result))
+                {
+                    MessageBox.Show("Verificare che l'intervallo di retry sia un valore numerico!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                // The range is checked before assigning because NumericUpDown.Value throws when
+                // set outside Minimum..Maximum. The designer bounds are 5–65000 s for retry and
+                // 5–600 s for the reminder.
+                if (result >= numIntervalRetry.Minimum && result <= numIntervalRetry.Maximum)
+                {
+                    numIntervalRetry.Value = Decimal.Parse(node.Attributes.Item(2).Value);
+
+                    //Controllo prima il tipo.
+                    if (!Decimal.TryParse(node.Attributes.Item(3).Value, out result))
+                    {
+                        MessageBox.Show("Verificare che l'intervallo di visualizzazione promemoria sia un valore numerico!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return;
+                    }
+
+                    if (result >= numIntervalPromemoria.Minimum && result <= numIntervalPromemoria.Maximum)
+                    {
+                        numIntervalPromemoria.Value = Decimal.Parse(node.Attributes.Item(3).Value);
+                        // Saving is enabled only after both intervals loaded in range. Every early
+                        // return or warning leaves it disabled.
+                        cmdSaveConnOption.Enabled = true;
+                    }
+                    else
+                    {
+                        MessageBox.Show("Verificare che l'intervallo di visualizzazione promemoria sia compreso tra " + numIntervalPromemoria.Minimum + " e " + numIntervalPromemoria.Maximum + "!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    }
+
+                }
+                else
+                {
+                    MessageBox.Show("Verificare che l'intervallo di retry sia compreso tra " + numIntervalRetry.Minimum + " e " + numIntervalRetry.Maximum + "!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+            }
+        }
+
+        private void cmdSaveConnOption_Click(object sender, EventArgs e)
+        {
+            XmlNode node = m_xmlConf.SelectNodes("//conn").Item(cmbVPN.SelectedIndex);
+            decimal intRetry = 0;
+            String tmpStrBringUp;
+            decimal intRetrayPromemoria = 0;
+            bool fDiffParentConn = false;
+
+            if (node != null && cmbVPN.SelectedIndex != -1)
+            {
+                decimal tmpIntRetry = numIntervalRetry.Value;
+                if (!Decimal.TryParse(tmpIntRetry.ToString(), out intRetry))
+                {
+                    MessageBox.Show("Verificare che l'intervallo di retry sia un valore numerico!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                if (intRetry >= numIntervalRetry.Minimum && intRetry <= numIntervalRetry.Maximum)
+                {
+                    decimal tmpPromemoria = numIntervalPromemoria.Value;
+                    
+                    if (!Decimal.TryParse(tmpPromemoria.ToString(), out intRetrayPromemoria))
+                    {
+                        MessageBox.Show("Verificare che l'intervallo di visualizzazione promemoria sia un valore numerico!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return;
+                    }
+
+                    if (intRetrayPromemoria >= numIntervalPromemoria.Minimum && intRetrayPromemoria <= numIntervalPromemoria.Maximum)
+                    {
+                        if (chkBringUp.Checked)
+                        {
+                            tmpStrBringUp = "si";
+                        }
+                        else
+                        {
+                            tmpStrBringUp = "no";
+                        }
+
+                        //Salvataggio in memoria dei valori
+                        node.Attributes.Item(1).Value = tmpStrBringUp;
+                        node.Attributes.Item(2).Value = intRetry.ToString();
+                        node.Attributes.Item(3).Value = intRetrayPromemoria.ToString();
+
+                        // A connection in bring-up cannot also be the alert helper, so enabling
+                        // bring-up switches alerts off. The helper text is matched by substring
+                        // against the connection name.
+                        if (chkBringUp.Checked == true && m_xmlConf.SelectSingleNode("//alert/active").InnerXml.Contains("si") == true)
+                        {
+                            if (m_xmlConf.SelectSingleNode("//alert/helper").InnerXml.Contains(node.Attributes.Item(0).Value) == true)
+                            {
+                                // The alert flag is changed in the same document before saving, so
+                                // both edits reach the file in one write. If the save fails, the
+                                // edits stay in memory.
+                                m_xmlConf.SelectSingleNode("//alert/active").InnerXml = "no";
+                                fDiffParentConn = true;
+                            }
+                        }
+
+                        try
+                        {
+                            // The relative file name resolves against the process working
+                            // directory. Only XmlException is caught here; other exceptions
+                            // propagate.
+                            m_xmlConf.Save("VPN_confs.xml");
+                            MessageBox.Show("Salvataggio eseguito con successo!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            if (fDiffParentConn == true)
+                            {
+                                MessageBox.Show("L\'opzione per l\'invio degli alert è stata disabilitata in quanto la stessa connessione non può essere in bringup.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            }
+
+                        }
+                        catch (System.Xml.XmlException savex)
+                        {
+                            MessageBox.Show("Problemi durante il salvataggio dei dati!" + "\r\n" + "Errore: " + savex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
+                    }
+                    else
+                    {
+                        MessageBox.Show("Verificare che l'intervallo di visualizzazione promemoria sia compreso tra " + numIntervalPromemoria.Minimum + " e " + numIntervalPromemoria.Maximum + "!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    }
+                }
+                else
+                {
+                    MessageBox.Show("Verificare che l'intervallo di retry sia compreso tra " + numIntervalRetry.Minimum + " e " + numIntervalRetry.Maximum + "!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+            }
+        }
+
+        private void tabManageConn_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            LoadVoiceFromXML();
+        }
+
+        private void cmbAlertConn_SelectedIndexChanged(object sender, EventArgs e)
+        {
+        }
+
+        private void button1_Click(object sender, EventArgs e)
+        {
+            LoadVoiceFromXML();
+        }
+    }//end public partial class frmManageConn : System.Windows.Forms.Form
+}//end namespace PersistentMon
