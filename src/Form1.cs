@@ -3,15 +3,21 @@ using System.Windows.Forms;
 
 namespace PersistentMon
 {
+    using System.Collections.Generic;
+
     using System.ComponentModel;
 
     using System.Drawing;
 
 
 
+    using System.Net.Mail;
+
     using System.Net.NetworkInformation;
 
     using System.Net.Sockets;
+
+    using System.Runtime.InteropServices;
 
     using System.Xml;
 
@@ -59,6 +65,13 @@ namespace PersistentMon
 
         System.Drawing.Icon step2;
 
+        System.Drawing.Icon stepAllUp;
+
+        // The CallConnRAS of each monitored connection, in unmanaged memory, and its thread.
+        List<IntPtr> monitoredConnections = new List<IntPtr>();
+
+        List<System.Threading.Thread> monitorThreads = new List<System.Threading.Thread>();
+
         ToolStripMenuItem mnuAutoBootStartMonitor;
 
         public PictureBox picOn;
@@ -72,6 +85,19 @@ namespace PersistentMon
         ToolStripSeparator toolStripSeparator3;
 
         public ushort m_totalActiveConnection;
+
+        /// <summary>
+        /// Builds the form and reads VPN_confs.xml from the working directory
+        /// </summary>
+        public Form1()
+        {
+            InitializeComponent();
+            xmlConfDocument = new XmlDocument();
+            xmlConfDocument.Load("VPN_confs.xml");
+            mnuAutoBootStartMonitor.Checked = xmlConfDocument.SelectSingleNode("//boot").InnerText.Contains("si");
+            frmManageConnection = new frmManageConn();
+            frmAboutSoftware = new frmAbout();
+        }
 
         /// <summary>
         /// Clean any resource used by the forms
@@ -202,6 +228,7 @@ namespace PersistentMon
             // mnuConnections
             // 
             this.mnuConnections.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.HorizontalStackWithOverflow;
+            this.mnuConnections.ImageList = this.imgRepository;
             this.mnuConnections.Name = "contextMenuStrip1";
             this.mnuConnections.OwnerItem = this.mnuActiveConnections;
             this.mnuConnections.RenderMode = System.Windows.Forms.ToolStripRenderMode.Professional;
@@ -220,6 +247,7 @@ namespace PersistentMon
             this.mnuAutoBootStartMonitor.Name = "mnuAutoBootStartMonitor";
             this.mnuAutoBootStartMonitor.Size = new System.Drawing.Size(228, 22);
             this.mnuAutoBootStartMonitor.Text = "Start monitor at boot time";
+            this.mnuAutoBootStartMonitor.Click += new System.EventHandler(this.mnuAutoBootStartMonitor_Click);
 
             // 
             // mnuDesktopIcon
@@ -343,7 +371,9 @@ namespace PersistentMon
             this.ControlBox = false;
             this.Controls.Add(this.picOff);
             this.Controls.Add(this.picOn);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            // Mono widens a FixedSingle window to 110 pixels and centres a CenterScreen form after
+            // Load; a tool window placed by hand keeps the 48x48 badge where Form1_Load puts it.
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.MaximumSize = new System.Drawing.Size(48, 48);
@@ -354,7 +384,7 @@ namespace PersistentMon
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.TopMost = true;
             this.Load += new System.EventHandler(this.Form1_Load);
             this.Activated += new System.EventHandler(this.Form1_Activated);
@@ -380,6 +410,8 @@ namespace PersistentMon
                     System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 System.Windows.Forms.Application.ExitThread();
                 System.Windows.Forms.Application.Exit();
+                // The second copy goes no further, so it cannot start monitoring at boot.
+                return;
             }
 
             Screen prmScreen = Screen.PrimaryScreen;
@@ -416,6 +448,12 @@ namespace PersistentMon
                 step2 = System.Drawing.Icon.FromHandle(src);
             }
 
+            using (Bitmap bitmap4 = new Bitmap(imgRepository.Images[imgRepository.Images.IndexOfKey("IconTrayOk")]))
+            {
+                IntPtr src = bitmap4.GetHicon();
+                stepAllUp = System.Drawing.Icon.FromHandle(src);
+            }
+
             using (Bitmap bitmap3 = new Bitmap(imgRepository.Images[imgRepository.Images.IndexOfKey("IconTrayRun")]))
             {
                 IntPtr src = bitmap3.GetHicon();
@@ -431,6 +469,11 @@ namespace PersistentMon
 
 
             this.Hide();
+
+            if (mnuAutoBootStartMonitor.Checked)
+            {
+                mnuStartMonitor_Click(this, System.EventArgs.Empty);
+            }
         }
 
         /// <summary>
@@ -462,6 +505,8 @@ namespace PersistentMon
             starterAllConnections.WorkerReportsProgress = true;
             starterAllConnections.RunWorkerAsync();
             StartNotifyIconBG();
+            // picOff covers picOn, so hiding it shows the "on" picture.
+            picOff.Visible = false;
         }
 
         /// <summary>
@@ -612,6 +657,219 @@ namespace PersistentMon
             this.frmManageConnection.SetXMLConfigDoc(xmlConfDocument);
             this.frmManageConnection.LoadVoiceFromXML();
             this.frmManageConnection.Show(this);
+        }
+
+        private void mnuAutoBootStartMonitor_Click(object sender, System.EventArgs e)
+        {
+            // CheckOnClick has already toggled Checked before Click fires.
+            xmlConfDocument.SelectSingleNode("//boot").InnerXml = mnuAutoBootStartMonitor.Checked ? "si" : "no";
+            xmlConfDocument.Save("VPN_confs.xml");
+        }
+
+        /// <summary>
+        /// Copies an entry name into the ANSI dial parameters of a connection
+        /// </summary>
+        /// <param name="name"></param>
+        /// <param name="connection"></param>
+        private static unsafe void CopyEntryName(string name, Module1.CallConnRAS* connection)
+        {
+            IntPtr ansiName = Marshal.StringToHGlobalAnsi(name);
+            Module1.strncpy(connection->dialParams.szEntryName, (sbyte*)ansiName, 256);
+            Marshal.FreeHGlobal(ansiName);
+        }
+
+        /// <summary>
+        /// DoWork of starterAllConnections: a monitor thread for each connection in bring-up
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private unsafe void StartMonitorMenu(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            int index = 0;
+            foreach (XmlNode node in xmlConfDocument.SelectNodes("//conn"))
+            {
+                if (node.Attributes.Item(1).Value.Contains("si") != true)
+                {
+                    continue;
+                }
+                starterAllConnections.ReportProgress(0, node.Attributes.Item(0).Value);
+
+                IntPtr memory = Marshal.AllocHGlobal(sizeof(Module1.CallConnRAS));
+                Module1.CallConnRAS* connection = (Module1.CallConnRAS*)memory;
+                *connection = new Module1.CallConnRAS();
+                CopyEntryName(node.Attributes.Item(0).Value, connection);
+                connection->ConnEntryIndex = index++;
+                connection->RetryInterval = UInt32.Parse(node.Attributes.Item(2).Value);
+                connection->ReminderInterval = UInt32.Parse(node.Attributes.Item(3).Value);
+                connection->hDisrestarEvent = Module1.CreateEventA(null, 1, 0, null);
+                connection->hStopEvent = Module1.CreateEventA(null, 1, 0, null);
+
+                System.Threading.Thread monitor = new System.Threading.Thread(delegate() { Module1.StarterMonitor((void*)memory); });
+                monitor.IsBackground = true;
+                lock (monitoredConnections)
+                {
+                    monitoredConnections.Add(memory);
+                    monitorThreads.Add(monitor);
+                    monitor.Start();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Ends the monitor threads, hangs the connections up and frees them
+        /// </summary>
+        /// <returns>true when monitoring has stopped</returns>
+        public unsafe bool StopMonitorMenu()
+        {
+            lock (monitoredConnections)
+            {
+                foreach (IntPtr memory in monitoredConnections)
+                {
+                    Module1.SetEvent(((Module1.CallConnRAS*)memory)->hStopEvent);
+                }
+                foreach (System.Threading.Thread monitor in monitorThreads)
+                {
+                    monitor.Join();
+                }
+                foreach (IntPtr memory in monitoredConnections)
+                {
+                    Module1.CallConnRAS* connection = (Module1.CallConnRAS*)memory;
+                    if (connection->hrasConn != null)
+                    {
+                        Module1.CloseVPNConn(connection);
+                    }
+                    Module1.CloseHandle(connection->hConnEvent);
+                    Module1.CloseHandle(connection->hDisrestarEvent);
+                    Module1.CloseHandle(connection->hStopEvent);
+                    Marshal.FreeHGlobal(memory);
+                }
+                monitoredConnections.Clear();
+                monitorThreads.Clear();
+            }
+
+            mnuConnections.Items.Clear();
+            mnuActiveConnections.Enabled = false;
+            bgTryingToConnect.CancelAsync();
+            PersistTryIcon.Icon = step1;
+            picOff.Visible = true;
+            m_totalActiveConnection = 0;
+            return true;
+        }
+
+        /// <summary>
+        /// Tray icon: blinks while a monitored connection is not up, all-up icon otherwise
+        /// </summary>
+        public void StatusTryingConnections()
+        {
+            // A report that arrives after Stop leaves the icon that Stop set.
+            if (bgTryingToConnect.CancellationPending == true)
+            {
+                return;
+            }
+            if (m_totalActiveConnection < mnuConnections.Items.Count)
+            {
+                PersistTryIcon.Icon = (PersistTryIcon.Icon == step1) ? step2 : step1;
+            }
+            else
+            {
+                PersistTryIcon.Icon = stepAllUp;
+            }
+        }
+
+        /// <summary>
+        /// IconOK on the connection's item; called on its monitor thread
+        /// </summary>
+        /// <param name="index">the item's position under "Connections under monitoring"</param>
+        public void SetImageConnectionAsUp(int index)
+        {
+            this.BeginInvoke(new MethodInvoker(delegate()
+            {
+                // The items are gone when monitoring has stopped in the meantime.
+                if (index < mnuConnections.Items.Count && mnuConnections.Items[index].ImageKey != "IconOK")
+                {
+                    mnuConnections.Items[index].ImageKey = "IconOK";
+                    m_totalActiveConnection++;
+                }
+            }));
+        }
+
+        /// <summary>
+        /// IconStop on the connection's item; called on its monitor thread
+        /// </summary>
+        /// <param name="index">the item's position under "Connections under monitoring"</param>
+        public void SetImageConnectionAsDown(int index)
+        {
+            this.BeginInvoke(new MethodInvoker(delegate()
+            {
+                if (index < mnuConnections.Items.Count)
+                {
+                    if (mnuConnections.Items[index].ImageKey == "IconOK")
+                    {
+                        m_totalActiveConnection--;
+                    }
+                    mnuConnections.Items[index].ImageKey = "IconStop";
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Starts bgSendAlert when the alert is active and a connection has failed exactly as
+        /// many consecutive redials as it allows; called on the connection's monitor thread
+        /// </summary>
+        /// <param name="entryName"></param>
+        /// <param name="failedRedials"></param>
+        public void StartSendAlert(string entryName, int failedRedials)
+        {
+            this.BeginInvoke(new MethodInvoker(delegate()
+            {
+                int after;
+                if (xmlConfDocument.SelectSingleNode("//alert/active").InnerText.Contains("si")
+                    && Int32.TryParse(xmlConfDocument.SelectSingleNode("//alert/after").InnerText, out after)
+                    && failedRedials == after && bgSendAlert.IsBusy != true)
+                {
+                    bgSendAlert.RunWorkerAsync(entryName);
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Dials the alert's helper connection, mails the recipient and hangs the helper up
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e">Argument: the connection that stays down</param>
+        private unsafe void bgSendAlert_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            string downConnection = (string)e.Argument;
+            string after = xmlConfDocument.SelectSingleNode("//alert/after").InnerText;
+            string recipient = xmlConfDocument.SelectSingleNode("//alert/email_alert").InnerText;
+            string account = xmlConfDocument.SelectSingleNode("//alert/account").InnerText;
+            string password = xmlConfDocument.SelectSingleNode("//alert/password").InnerText;
+            // The server is "host" or "host:port".
+            string[] smtp = xmlConfDocument.SelectSingleNode("//alert/smtp").InnerText.Split(':');
+
+            Module1.CallConnRAS helper = new Module1.CallConnRAS();
+            helper.dialParams.dwSize = (uint)sizeof(Module1.tagRASDIALPARAMSA);
+            CopyEntryName(xmlConfDocument.SelectSingleNode("//alert/helper").InnerText, &helper);
+            // A helper that cannot be dialled sends nothing.
+            if (!Module1.GetSavedCredentials(&helper) || Module1.MyRASDial(&helper, null) != 0)
+            {
+                return;
+            }
+            try
+            {
+                using (SmtpClient client = new SmtpClient(smtp[0], smtp.Length > 1 ? Int32.Parse(smtp[1]) : 25))
+                {
+                    client.Credentials = new System.Net.NetworkCredential(account, password);
+                    client.Send(account, recipient,
+                        System.Windows.Forms.Application.ProductName + ": connessione " + downConnection + " interrotta",
+                        "La connessione " + downConnection + " è ancora interrotta dopo " + after +
+                        " tentativi di ripristino consecutivi.");
+                }
+            }
+            finally
+            {
+                Module1.CloseVPNConn(&helper);
+            }
         }
 
         private class ParamObject

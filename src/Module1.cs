@@ -89,7 +89,7 @@ namespace PersistentMon
         /// Windows Forms needs a single-threaded apartment on the UI thread.
         /// </summary>
         [STAThread]
-        internal static int main(String[] args)
+        internal static int Main(String[] args)
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
@@ -97,6 +97,92 @@ namespace PersistentMon
             return 0;
         }
         #endregion
+
+        /// <summary>
+        /// Copies the credentials saved for the entry into its dial parameters.
+        /// </summary>
+        internal static bool GetSavedCredentials(CallConnRAS* RASConnStatus)
+        {
+            tagRASCREDENTIALSA credentials = new tagRASCREDENTIALSA();
+            credentials.dwSize = (UInt32)sizeof(tagRASCREDENTIALSA);
+            credentials.dwMask = RASCM_UserName | RASCM_Password;
+            if (Module1.RasGetCredentialsA(null, RASConnStatus->dialParams.szEntryName, &credentials) != 0)
+            {
+                return false;
+            }
+            Module1.strncpy(RASConnStatus->dialParams.szUserName, credentials.szUserName, 256);
+            Module1.strncpy(RASConnStatus->dialParams.szPassword, credentials.szPassword, 256);
+            return true;
+        }
+
+        /// <summary>
+        /// Dials the entry with its saved credentials.
+        /// </summary>
+        internal static bool ExecuteRASConn(CallConnRAS* RASConnStatus)
+        {
+            return GetSavedCredentials(RASConnStatus) && StartRASConn(RASConnStatus);
+        }
+
+        /// <summary>
+        /// Watches the connection until its stop event is set: tells when it comes up, and while
+        /// it is down redials it every retry interval, with a reminder every reminder interval.
+        /// </summary>
+        internal static void LoopForConnStatus(CallConnRAS* RASConnStatus, int failedRedials)
+        {
+            Form1 myWinform = (Form1)Application.OpenForms[0];
+            String entryName = new String(RASConnStatus->dialParams.szEntryName);
+            bool restored = false;
+            // The lowest signaled index is returned first: a stop wins, and a successful dial is
+            // told before a drop that follows it.
+            void** events = stackalloc void*[3];
+            events[0] = RASConnStatus->hStopEvent;
+            events[1] = RASConnStatus->hDisrestarEvent;
+            events[2] = RASConnStatus->hConnEvent;
+
+            while (true)
+            {
+                UInt32 signaled = Module1.WaitForMultipleObjects(3, events, 0, INFINITE);
+                if (signaled == WAIT_OBJECT_0 + 1)
+                {
+                    Module1.ResetEvent(RASConnStatus->hDisrestarEvent);
+                    failedRedials = 0;
+                    myWinform.EndTryWaiting(entryName, restored ? "Connessione ripristinata." : "Connessione attiva.", frmPopUp.ImagePopup.Connected);
+                    continue;
+                }
+                if (signaled != WAIT_OBJECT_0 + 2)
+                {
+                    return;
+                }
+
+                Module1.ResetEvent(RASConnStatus->hConnEvent);
+                restored = true;
+                myWinform.SetImageConnectionAsDown(RASConnStatus->ConnEntryIndex);
+                myWinform.StartTryWaiting(entryName, "Connessione interrotta.", frmPopUp.ImagePopup.Disconnected);
+
+                UInt32 downSeconds = 0;
+                UInt32 nextReminder = RASConnStatus->ReminderInterval;
+                while (true)
+                {
+                    if (Module1.WaitForSingleObject(RASConnStatus->hStopEvent, RASConnStatus->RetryInterval * 1000) == WAIT_OBJECT_0)
+                    {
+                        return;
+                    }
+                    // A successful dial sets hDisrestarEvent, which the outer wait tells.
+                    if (Module1.StartRASConn(RASConnStatus))
+                    {
+                        break;
+                    }
+                    failedRedials++;
+                    myWinform.StartSendAlert(entryName, failedRedials);
+                    downSeconds += RASConnStatus->RetryInterval;
+                    if (downSeconds >= nextReminder)
+                    {
+                        nextReminder += RASConnStatus->ReminderInterval;
+                        myWinform.StartTryWaiting(entryName, "Connessione ancora interrotta: nuovo tentativo ogni " + RASConnStatus->RetryInterval + " secondi.", frmPopUp.ImagePopup.Info);
+                    }
+                }
+            }
+        }
 
         internal static uint StarterMonitor(void* RASConn)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -40,6 +41,7 @@ namespace PersistentMon
 
         #region variabili private
         private XmlDocument m_xmlConf;
+        private const UInt32 ERROR_BUFFER_TOO_SMALL = 603;
         #endregion
 
         #region metodi public
@@ -49,7 +51,75 @@ namespace PersistentMon
             // even before they are saved.
             m_xmlConf = doc;
         }
+
+        /// <summary>
+        /// Reloads VPN_confs.xml, adds a conn element for each phonebook entry it lacks and fills
+        /// both tabs: the connections in document order and the saved alert settings.
+        /// </summary>
+        public unsafe void LoadVoiceFromXML()
+        {
+            m_xmlConf.Load("VPN_confs.xml");
+            clearForms();
+
+            UInt32 bufferSize = (UInt32)sizeof(Module1.tagRASENTRYNAMEA);
+            UInt32 entryCount = 0;
+            IntPtr buffer = Marshal.AllocHGlobal((int)bufferSize);
+            ((Module1.tagRASENTRYNAMEA*)buffer)->dwSize = (UInt32)sizeof(Module1.tagRASENTRYNAMEA);
+            UInt32 result = Module1.RasEnumEntriesA(null, null, (Module1.tagRASENTRYNAMEA*)buffer, &bufferSize, &entryCount);
+            if (result == ERROR_BUFFER_TOO_SMALL)
+            {
+                // bufferSize now holds the size that all the entries need.
+                buffer = Marshal.ReAllocHGlobal(buffer, (IntPtr)bufferSize);
+                ((Module1.tagRASENTRYNAMEA*)buffer)->dwSize = (UInt32)sizeof(Module1.tagRASENTRYNAMEA);
+                result = Module1.RasEnumEntriesA(null, null, (Module1.tagRASENTRYNAMEA*)buffer, &bufferSize, &entryCount);
+            }
+            for (int i = 0; result == 0 && i < entryCount; i++)
+            {
+                AddConnIfMissing(new String(((Module1.tagRASENTRYNAMEA*)buffer)[i].szEntryName));
+            }
+            Marshal.FreeHGlobal(buffer);
+
+            foreach (XmlNode node in m_xmlConf.SelectNodes("//conn"))
+            {
+                cmbVPN.Items.Add(node.Attributes.Item(0).Value);
+                cmbAlertConn.Items.Add(node.Attributes.Item(0).Value);
+            }
+
+            cmbAlertConn.SelectedIndex = cmbAlertConn.Items.IndexOf(m_xmlConf.SelectSingleNode("//alert/helper").InnerText);
+            txtServerSMTP.Text = m_xmlConf.SelectSingleNode("//alert/smtp").InnerText;
+            txtEmail.Text = m_xmlConf.SelectSingleNode("//alert/account").InnerText;
+            txtPassword.Text = m_xmlConf.SelectSingleNode("//alert/password").InnerText;
+            txtEmailAlert.Text = m_xmlConf.SelectSingleNode("//alert/email_alert").InnerText;
+            decimal after;
+            if (Decimal.TryParse(m_xmlConf.SelectSingleNode("//alert/after").InnerText, out after) && after >= numRetryAlert.Minimum && after <= numRetryAlert.Maximum)
+            {
+                numRetryAlert.Value = after;
+            }
+            chkAlertActive.Checked = m_xmlConf.SelectSingleNode("//alert/active").InnerText.Contains("si");
+        }
         #endregion
+
+        /// <summary>
+        /// Adds a conn element for a phonebook entry that the document lacks: bring-up off, retry
+        /// and reminder at the designer's 30 seconds.
+        /// </summary>
+        /// <param name="name"></param>
+        private void AddConnIfMissing(String name)
+        {
+            foreach (XmlNode node in m_xmlConf.SelectNodes("//conn"))
+            {
+                if (node.Attributes.Item(0).Value == name)
+                {
+                    return;
+                }
+            }
+            XmlElement conn = m_xmlConf.CreateElement("conn");
+            conn.SetAttribute("name", name);
+            conn.SetAttribute("bringup", "no");
+            conn.SetAttribute("retry", "30");
+            conn.SetAttribute("reminder", "30");
+            m_xmlConf.SelectSingleNode("//connections").AppendChild(conn);
+        }
 
         #region metodi per la chiusura di frmManageConn
         private void cmdClose_Click(object sender, EventArgs e)
@@ -224,6 +294,45 @@ namespace PersistentMon
 
         private void cmbAlertConn_SelectedIndexChanged(object sender, EventArgs e)
         {
+        }
+
+        private void cmbAlertConn_SelectedIndexChanged_1(object sender, EventArgs e)
+        {
+            // An alert needs its helper connection before it can be saved.
+            cmdSaveAlertConn.Enabled = (cmbAlertConn.SelectedIndex != -1);
+        }
+
+        /// <summary>
+        /// Saves the alert tab through Module1.fillXMLDocWithAlertStructAndSave
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private unsafe void cmdSaveAlertConn_Click(object sender, EventArgs e)
+        {
+            Module1.AlertConnectionOption alertConnection = new Module1.AlertConnectionOption();
+            alertConnection.active = chkAlertActive.Checked ? 1 : 0;
+            alertConnection.after = (int)numRetryAlert.Value;
+            CopyToBuffer(cmbAlertConn.Text, alertConnection.helper);
+            CopyToBuffer(txtEmailAlert.Text, alertConnection.email_alert);
+            CopyToBuffer(txtEmail.Text, alertConnection.account);
+            CopyToBuffer(txtPassword.Text, alertConnection.password);
+            CopyToBuffer(txtServerSMTP.Text, alertConnection.smtp);
+            Module1.fillXMLDocWithAlertStructAndSave(m_xmlConf, &alertConnection);
+        }
+
+        /// <summary>
+        /// Copies a text into a null-terminated AlertConnectionOption buffer
+        /// </summary>
+        /// <param name="text"></param>
+        /// <param name="buffer"></param>
+        private static unsafe void CopyToBuffer(String text, char* buffer)
+        {
+            int length = Math.Min(text.Length, Module1.AlertConnectionOption.TextLength - 1);
+            for (int i = 0; i < length; i++)
+            {
+                buffer[i] = text[i];
+            }
+            buffer[length] = '\0';
         }
 
         private void button1_Click(object sender, EventArgs e)
