@@ -566,6 +566,9 @@ namespace PersistentMon
                 // skipped. Otherwise the application exits only if stopping succeeds.
                 if (mnuStopMonitor.Enabled != true || StopMonitorMenu() == true)
                 {
+                    // Mono's tray icon must leave while the display is still open, or its
+                    // finalizer fails after the loop has ended.
+                    PersistTryIcon.Visible = false;
                     System.Windows.Forms.Application.ExitThread();
                     System.Windows.Forms.Application.Exit();
                 }
