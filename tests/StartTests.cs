@@ -9,6 +9,8 @@ namespace PersistentMon.Tests
     [TestFixture]
     public class StartTests : ProgramTest
     {
+        const string Balloon = "Il demone per il monitoraggio delle connessioni .*";
+
         [Test]
         public void StartShowsTheOffBadgeAtTheBottomRightAndTheTrayBalloon()
         {
@@ -16,7 +18,7 @@ namespace PersistentMon.Tests
             Rectangle area = Screen.GetWorkingArea(new Point(0, 0));
             Assert.AreEqual(new Rectangle(area.Width - 48, area.Height - 78, 48, 48), Program.Bounds);
             Assert.IsTrue(Program.Visible);
-            Assert.AreSame(Program.picOff, Program.GetChildAtPoint(new Point(20, 20)));
+            Assert.AreSame(Program.picOff, Badge());
             NotifyIcon tray = Field<NotifyIcon>(Program, "PersistTryIcon");
             Assert.IsNotNull(tray.Icon);
             StringAssert.Contains("in esecuzione", tray.BalloonTipText);
@@ -25,14 +27,15 @@ namespace PersistentMon.Tests
         [Test]
         public void SecondCopyIsRefusedAndExits()
         {
+            // The balloon of this copy, not one left by the tests that ran in this process.
+            string[] balloons = Desktop.Windows(Balloon);
             Process first = Launch();
-            Desktop.Window("Il demone per il monitoraggio delle connessioni .*");
+            Desktop.Window(Balloon, balloons);
             Process second = Launch();
             // The refusal box, captioned with the product name.
-            Desktop.XDoTool("windowfocus --sync " + Desktop.Window("PersistentMon") + " key Return");
-            Assert.IsTrue(second.WaitForExit(15000), "the second copy did not exit");
+            Assert.IsTrue(Desktop.AnswerUntilExit("PersistentMon", second), "the second copy did not exit");
             Assert.AreEqual(0, second.ExitCode);
-            Assert.IsFalse(first.HasExited);
+            Assert.IsFalse(first.HasExited, "the first copy ended too");
         }
 
         [Test]
@@ -78,15 +81,18 @@ namespace PersistentMon.Tests
                 Phonebook(new[] { "Ufficio", server.Address, "mario", "segreta" });
                 Conn("Ufficio", "si", "5", "10");
                 SetElement("boot", "si");
+                string[] balloons = Desktop.Windows(Balloon);
                 Process program = Launch();
-                Desktop.Window("Il demone per il monitoraggio delle connessioni .*");
+                // The balloon covers the badge until it is clicked away.
+                Desktop.XDoTool("mousemove --window " + Desktop.Window(Balloon, balloons) + " 20 20 click 1");
                 Assert.That(() => server.Accepted, Is.EqualTo(1).After(10000, 100));
+                // So does the "Connessione attiva." popup for about four seconds.
+                System.Threading.Thread.Sleep(6000);
                 Rectangle area = Screen.GetWorkingArea(new Point(0, 0));
                 Desktop.XDoTool(string.Format("mousemove {0} {1} click 3", area.Width - 24, area.Height - 54));
                 System.Threading.Thread.Sleep(500);
                 Desktop.XDoTool("key Up Return");
-                Desktop.XDoTool("windowfocus --sync " + Desktop.Window("PersistentMon") + " key Return");
-                Assert.IsTrue(program.WaitForExit(15000), "the program did not exit");
+                Assert.IsTrue(Desktop.AnswerUntilExit("PersistentMon", program), "the program did not exit");
                 Assert.AreEqual(0, program.ExitCode);
                 Assert.AreEqual(1, server.ClosedByClient);
             }

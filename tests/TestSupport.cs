@@ -112,6 +112,12 @@ namespace PersistentMon.Tests
             return Program.picOff.ContextMenuStrip.Items[name];
         }
 
+        /// <summary>The badge's picture in front: Controls run from the front.</summary>
+        protected PictureBox Badge()
+        {
+            return Program.Controls.OfType<PictureBox>().First(p => p.Visible);
+        }
+
         protected ToolStripItemCollection Monitored()
         {
             return ((ToolStripMenuItem)Menu("mnuActiveConnections")).DropDownItems;
@@ -218,10 +224,9 @@ namespace PersistentMon.Tests
             start.WorkingDirectory = workspace;
             start.UseShellExecute = false;
             start.RedirectStandardError = true;
-            start.RedirectStandardOutput = true;
             Process program = Process.Start(start);
+            program.ErrorDataReceived += (sender, e) => Console.Error.WriteLine(e.Data);
             program.BeginErrorReadLine();
-            program.BeginOutputReadLine();
             return program;
         }
 
@@ -238,17 +243,37 @@ namespace PersistentMon.Tests
             }
         }
 
-        /// <summary>Waits for a visible window with this exact name; its id.</summary>
-        public static string Window(string name)
+        /// <summary>Presses Return in the named window until the program exits; false if it does not.</summary>
+        public static bool AnswerUntilExit(string name, Process program)
+        {
+            for (int attempt = 0; attempt < 5; attempt++)
+            {
+                XDoTool("windowfocus --sync " + Window(name) + " key Return");
+                if (program.WaitForExit(3000))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The visible windows with this exact name.</summary>
+        public static string[] Windows(string name)
+        {
+            return XDoTool("search --onlyvisible --name \"^" + name + "$\"").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        /// <summary>Waits for a visible window with this exact name that is not one of those given; its id.</summary>
+        public static string Window(string name, params string[] except)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            string found;
-            while ((found = XDoTool("search --onlyvisible --name \"^" + name + "$\"")) == "")
+            string[] found;
+            while ((found = Windows(name).Except(except).ToArray()).Length == 0)
             {
                 Assert.Less(watch.ElapsedMilliseconds, 20000, "no window " + name);
                 Thread.Sleep(200);
             }
-            return found.Split('\n').Last();
+            return found.Last();
         }
     }
 
