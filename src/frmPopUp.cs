@@ -22,6 +22,10 @@ namespace PersistentMon
 				AgentGuard
 			}
 
+		// libgdiplus draws text through pango, which is not thread-safe, and each popup runs on a
+		// thread of its own: the popups take turns at processing their messages, where they paint.
+		private static readonly object paintLock = new object();
+
 		public frmPopUp()
 		{
 			InitializeComponent();
@@ -179,7 +183,9 @@ namespace PersistentMon
 			this.SetDesktopLocation(X, Y);
 			this.SetImage(imageType);
 
-			System.Windows.Forms.Application.DoEvents();
+			lock (paintLock) {
+				System.Windows.Forms.Application.DoEvents();
+			}
 
 			this.Visible = true;
 
@@ -191,7 +197,9 @@ namespace PersistentMon
 				this.Left = X;
 				this.Top = Y;
 
-				System.Windows.Forms.Application.DoEvents();
+				lock (paintLock) {
+					System.Windows.Forms.Application.DoEvents();
+				}
 				System.Threading.Thread.Sleep(14);
 			} while (Y >= MaxY);
 

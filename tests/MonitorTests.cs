@@ -67,7 +67,8 @@ namespace PersistentMon.Tests
             Assert.IsTrue(Menu("mnuStopMonitor").Enabled);
             Assert.IsTrue(Menu("mnuActiveConnections").Enabled);
 
-            // Casa is down, so the tray icon blinks.
+            // Casa is down, so the tray icon blinks (it changes every 600 ms).
+            Pump(700);
             HashSet<Icon> shown = new HashSet<Icon>();
             for (int i = 0; i < 8; i++)
             {
