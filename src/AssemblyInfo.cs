@@ -7,4 +7,3 @@ using System.Runtime.InteropServices;
 [assembly: AssemblyVersion("1.0.0.0")]
 [assembly: AssemblyFileVersion("1.0.0.0")]
 [assembly: ComVisible(false)]
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("PersistentMon.Tests")]
