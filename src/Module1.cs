@@ -65,12 +65,12 @@ namespace PersistentMon
             xmlConfDocument.SelectSingleNode("//alert/active").InnerXml = tmpSaveString;
             // new string(char*) reads up to the first null character, so each buffer must be
             // null-terminated.
-            xmlConfDocument.SelectSingleNode("//alert/helper").InnerXml = new string(alertConnection->helper);
+            xmlConfDocument.SelectSingleNode("//alert/helper").InnerText = new string(alertConnection->helper);
             xmlConfDocument.SelectSingleNode("//alert/after").InnerXml = Convert.ToString(alertConnection->after);
-            xmlConfDocument.SelectSingleNode("//alert/email_alert").InnerXml = new string(alertConnection->email_alert);
-            xmlConfDocument.SelectSingleNode("//alert/account").InnerXml = new string(alertConnection->account);
-            xmlConfDocument.SelectSingleNode("//alert/password").InnerXml = new string(alertConnection->password);
-            xmlConfDocument.SelectSingleNode("//alert/smtp").InnerXml = new string(alertConnection->smtp);
+            xmlConfDocument.SelectSingleNode("//alert/email_alert").InnerText = new string(alertConnection->email_alert);
+            xmlConfDocument.SelectSingleNode("//alert/account").InnerText = new string(alertConnection->account);
+            xmlConfDocument.SelectSingleNode("//alert/password").InnerText = new string(alertConnection->password);
+            xmlConfDocument.SelectSingleNode("//alert/smtp").InnerText = new string(alertConnection->smtp);
 
             try 
             {
@@ -79,7 +79,7 @@ namespace PersistentMon
                 MessageBox.Show("Salvataggio eseguito con successo!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return true;
             }
-            catch (XmlException myExc) 
+            catch (Exception myExc) 
             {
                 MessageBox.Show("Problemi durante il salvataggio dei dati!" + "\r\n" + "Errore: " + myExc.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false; 

@@ -24,14 +24,14 @@ namespace PersistentMon
         }
 
         /// <summary>
-        /// Form1 keeps one instance and shows it again, so closing only hides it.
+        /// Form1 keeps one instance and shows it again, so a user's close only hides it.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void frmAbout_FormClosing(object sender, FormClosingEventArgs e)
         {
             this.Hide();
-            e.Cancel = true;
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
         }
     }
 }

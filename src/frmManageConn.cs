@@ -132,9 +132,9 @@ namespace PersistentMon
         {
             //frmManageConn da nascondere invece che da chiudere
             this.Hide();
-            // Closing is cancelled and the form only hidden, so the same instance and its loaded
-            // state can be shown again.
-            e.Cancel = true;
+            // A user's close is cancelled and the form only hidden, so the same instance and its
+            // loaded state can be shown again; an application exit or a shutdown goes through.
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
         }
 
         private void cmbVPN_SelectedIndexChanged(object sender, EventArgs e)
@@ -247,7 +247,7 @@ namespace PersistentMon
                         // against the connection name.
                         if (chkBringUp.Checked == true && m_xmlConf.SelectSingleNode("//alert/active").InnerXml.Contains("si") == true)
                         {
-                            if (m_xmlConf.SelectSingleNode("//alert/helper").InnerXml.Contains(node.Attributes.Item(0).Value) == true)
+                            if (m_xmlConf.SelectSingleNode("//alert/helper").InnerText.Contains(node.Attributes.Item(0).Value) == true)
                             {
                                 // The alert flag is changed in the same document before saving, so
                                 // both edits reach the file in one write. If the save fails, the
@@ -260,8 +260,7 @@ namespace PersistentMon
                         try
                         {
                             // The relative file name resolves against the process working
-                            // directory. Only XmlException is caught here; other exceptions
-                            // propagate.
+                            // directory.
                             m_xmlConf.Save("VPN_confs.xml");
                             MessageBox.Show("Salvataggio eseguito con successo!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             if (fDiffParentConn == true)
@@ -270,7 +269,7 @@ namespace PersistentMon
                             }
 
                         }
-                        catch (System.Xml.XmlException savex)
+                        catch (Exception savex)
                         {
                             MessageBox.Show("Problemi durante il salvataggio dei dati!" + "\r\n" + "Errore: " + savex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }

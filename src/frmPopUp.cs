@@ -153,7 +153,7 @@ namespace PersistentMon
 				this.SetDesktopLocation(loc.X, loc.Y);
 
 				System.Windows.Forms.Application.DoEvents();
-				System.Threading.Thread.Sleep(1000);
+				System.Threading.Thread.Sleep(10);
 			} while (counter < 100);
 
 			System.Threading.Thread.Sleep(3000);

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -138,7 +139,7 @@ namespace PersistentMon.Tests
             Get<ComboBox>("cmbAlertConn").SelectedItem = "Ufficio";
             Get<TextBox>("txtServerSMTP").Text = "127.0.0.1:2525";
             Get<TextBox>("txtEmail").Text = "monitor@example.it";
-            Get<TextBox>("txtPassword").Text = "nuova";
+            Get<TextBox>("txtPassword").Text = "nuova&<1>";
             Get<TextBox>("txtEmailAlert").Text = "reperibile@example.it";
             Get<NumericUpDown>("numRetryAlert").Value = 7;
             Get<CheckBox>("chkAlertActive").Checked = false;
@@ -147,9 +148,28 @@ namespace PersistentMon.Tests
             string saved = Config();
             foreach (string value in new[] { "<active>no</active>", "<helper>Ufficio</helper>", "<after>7</after>",
                 "<email_alert>reperibile@example.it</email_alert>", "<account>monitor@example.it</account>",
-                "<password>nuova</password>", "<smtp>127.0.0.1:2525</smtp>" })
+                "<password>nuova&amp;&lt;1&gt;</password>", "<smtp>127.0.0.1:2525</smtp>" })
             {
                 StringAssert.Contains(value, saved);
+            }
+        }
+
+        [Test]
+        public void SavesThatCannotWriteTheFileShowTheError()
+        {
+            Start();
+            Open();
+            string saved = Config();
+            // The alert's button is on the tab that shows first; choosing a connection reads the file.
+            foreach (string button in new[] { "cmdSaveAlertConn", "cmdSaveConnOption" })
+            {
+                File.Delete("VPN_confs.xml");
+                Directory.CreateDirectory("VPN_confs.xml");
+                StringAssert.StartsWith("Error: Problemi durante il salvataggio dei dati!",
+                    Answer("OK", () => Get<Button>(button).PerformClick()).Single());
+                Directory.Delete("VPN_confs.xml");
+                File.WriteAllText("VPN_confs.xml", saved);
+                Choose("Casa");
             }
         }
     }

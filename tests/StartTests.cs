@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
@@ -71,6 +72,16 @@ namespace PersistentMon.Tests
             CollectionAssert.IsNotEmpty(Answer("No", () => Menu("mnuTerminate").PerformClick()));
             Pump(200);
             Assert.IsTrue(Program.Visible);
+        }
+
+        [Test]
+        public void HiddenFormsDoNotHoldBackTheApplicationExit()
+        {
+            Start();
+            Menu("mnuAbout").PerformClick();
+            CancelEventArgs exit = new CancelEventArgs();
+            Application.Exit(exit);
+            Assert.IsFalse(exit.Cancel);
         }
 
         [Test]
