@@ -666,7 +666,14 @@ namespace PersistentMon
         {
             // CheckOnClick has already toggled Checked before Click fires.
             xmlConfDocument.SelectSingleNode("//boot").InnerXml = mnuAutoBootStartMonitor.Checked ? "si" : "no";
-            xmlConfDocument.Save("VPN_confs.xml");
+            try
+            {
+                xmlConfDocument.Save("VPN_confs.xml");
+            }
+            catch (Exception myExc)
+            {
+                MessageBox.Show("Problemi durante il salvataggio dei dati!" + "\r\n" + "Errore: " + myExc.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         /// <summary>

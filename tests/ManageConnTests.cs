@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -161,12 +162,12 @@ namespace PersistentMon.Tests
             Open();
             string saved = Config();
             // The alert's button is on the tab that shows first; choosing a connection reads the file.
-            foreach (string button in new[] { "cmdSaveAlertConn", "cmdSaveConnOption" })
+            foreach (Action save in new Action[] { () => Get<Button>("cmdSaveAlertConn").PerformClick(),
+                () => Get<Button>("cmdSaveConnOption").PerformClick(), () => Menu("mnuAutoBootStartMonitor").PerformClick() })
             {
                 File.Delete("VPN_confs.xml");
                 Directory.CreateDirectory("VPN_confs.xml");
-                StringAssert.StartsWith("Error: Problemi durante il salvataggio dei dati!",
-                    Answer("OK", () => Get<Button>(button).PerformClick()).Single());
+                StringAssert.StartsWith("Error: Problemi durante il salvataggio dei dati!", Answer("OK", save).Single());
                 Directory.Delete("VPN_confs.xml");
                 File.WriteAllText("VPN_confs.xml", saved);
                 Choose("Casa");
