@@ -21,7 +21,7 @@ namespace PersistentMon
             public fixed sbyte szPassword[257];
             public fixed sbyte szDomain[16];
             public UInt32 dwSubEntry;
-            // ULONG_PTR on Windows: 32 bits keep the 1060 bytes that StarterMonitor sets in dwSize.
+            // ULONG_PTR on Windows: 32 bits keep the structure at the 1060 bytes of Windows' ANSI layout.
             public UInt32 dwCallbackId;
         }
 

@@ -187,7 +187,7 @@ namespace PersistentMon
         internal static uint StarterMonitor(void* RASConn)
         {
             CallConnRAS* connection = (CallConnRAS*)RASConn;
-            ((tagRASDIALPARAMSA*)connection)->dwSize = 1060;
+            ((tagRASDIALPARAMSA*)connection)->dwSize = (UInt32)sizeof(tagRASDIALPARAMSA);
             connection->hrasConn = null;
 
             // The event is manual-reset, starts unsignaled and is unnamed. It stays signaled until
@@ -216,7 +216,7 @@ namespace PersistentMon
         internal struct _SECURITY_ATTRIBUTES
         {
             public Int32 nLength;
-            public void* POINTER_lpSecurityDescriptor;
+            public void* lpSecurityDescriptor;
             public Int32 bInheritHandle;
         }
 
@@ -227,7 +227,7 @@ namespace PersistentMon
         public unsafe static extern UInt32 WaitForMultipleObjects(UInt32 nCount, void** lpHandles, Int32 bWaitAll, UInt32 dwMilliseconds);
 
         [DllImport("Kernel32.dll", SetLastError = true)]
-        public static extern void Sleep(UInt32 p0);
+        public static extern void Sleep(UInt32 dwMilliseconds);
 
         [DllImport("Shell32.dll", SetLastError = true)]
         public unsafe static extern HINSTANCE__* ShellExecuteA(HWND__* hwnd, sbyte* lpOperation, sbyte* lpFile, sbyte* lpParameters, sbyte* lpDirectory, System.Int32 nShowCmd);
@@ -236,25 +236,25 @@ namespace PersistentMon
         public unsafe static extern sbyte* strncpy(sbyte* dest, sbyte* src, uint Length);
 
         [DllImport("RasApi32.dll", SetLastError=true)]
-        public unsafe static extern UInt32 RasDialA(tagRASDIALEXTENSIONS* p0, sbyte* p1, tagRASDIALPARAMSA* p2, UInt32 p3, void* p4, HRASCONN__** p5);
+        public unsafe static extern UInt32 RasDialA(tagRASDIALEXTENSIONS* lpRasDialExtensions, sbyte* lpszPhonebook, tagRASDIALPARAMSA* lpRasDialParams, UInt32 dwNotifierType, void* lpvNotifier, HRASCONN__** lphRasConn);
 
         [DllImport("Kernel32.dll", SetLastError=true)]
-        public unsafe static extern Int32 SetEvent(void* p0);
+        public unsafe static extern Int32 SetEvent(void* hEvent);
 
         [DllImport("RasApi32.dll", SetLastError=true)]
-        public unsafe static extern UInt32 RasConnectionNotificationA(HRASCONN__* p0, void* p1, UInt32 p2);
+        public unsafe static extern UInt32 RasConnectionNotificationA(HRASCONN__* hrasconn, void* hEvent, UInt32 dwFlags);
     
         [DllImport("Kernel32.dll", SetLastError=true)]
-        public unsafe static extern Int32 ResetEvent(void* p0);
+        public unsafe static extern Int32 ResetEvent(void* hEvent);
 
         [DllImport("RasApi32.dll", SetLastError = true)]
-        public unsafe static extern UInt32 RasHangUpA(HRASCONN__* p0);
+        public unsafe static extern UInt32 RasHangUpA(HRASCONN__* hrasconn);
 
         [DllImport("Kernel32.dll", SetLastError = true)]
-        public static unsafe extern UInt32 WaitForSingleObject(void* p0, UInt32 p1);
+        public static unsafe extern UInt32 WaitForSingleObject(void* hHandle, UInt32 dwMilliseconds);
 
         [DllImport("RasApi32.dll", SetLastError = true)]
-        public unsafe static extern UInt32 RasGetCredentialsA(sbyte* p0, sbyte* p1, tagRASCREDENTIALSA* p2);
+        public unsafe static extern UInt32 RasGetCredentialsA(sbyte* lpszPhonebook, sbyte* lpszEntry, tagRASCREDENTIALSA* lpCredentials);
 
         #endregion
     }
