@@ -23,7 +23,7 @@ namespace PersistentMon
 
     public partial class Form1 : Form
     {
-        NotifyIcon PersistTryIcon;
+        NotifyIcon PersistTrayIcon;
 
         ContextMenuStrip mnuMainPersistentMon;
 
@@ -102,14 +102,14 @@ namespace PersistentMon
         /// <summary>
         /// Clean any resource used by the forms
         /// </summary>
-        /// <param name="m_clearAll"></param>
-        protected override void Dispose(bool m_clearAll)
+        /// <param name="disposing"></param>
+        protected override void Dispose(bool disposing)
         {
             // When called from a finalizer, only the base class cleans up, and components are left
             // alone.
-            if (!m_clearAll)
+            if (!disposing)
             {
-                base.Dispose(m_clearAll);
+                base.Dispose(disposing);
             }
             else
             {
@@ -145,7 +145,7 @@ namespace PersistentMon
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources =
                 new System.ComponentModel.ComponentResourceManager(typeof(Form1));
-            this.PersistTryIcon = new System.Windows.Forms.NotifyIcon(this.components);
+            this.PersistTrayIcon = new System.Windows.Forms.NotifyIcon(this.components);
             this.mnuMainPersistentMon = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.mnuStartMonitor = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuStopMonitor = new System.Windows.Forms.ToolStripMenuItem();
@@ -171,10 +171,10 @@ namespace PersistentMon
             this.SuspendLayout();
 
             // 
-            // PersistTryIcon
+            // PersistTrayIcon
             // 
-            this.PersistTryIcon.ContextMenuStrip = this.mnuMainPersistentMon;
-            this.PersistTryIcon.Visible = true;
+            this.PersistTrayIcon.ContextMenuStrip = this.mnuMainPersistentMon;
+            this.PersistTrayIcon.Visible = true;
 
             // 
             // mnuMainPersistentMon
@@ -414,8 +414,6 @@ namespace PersistentMon
                 return;
             }
 
-            Screen prmScreen = Screen.PrimaryScreen;
-
             Rectangle radScreen = Screen.GetWorkingArea(new System.Drawing.Point(0, 0));
 
             this.Width = 48;
@@ -457,14 +455,14 @@ namespace PersistentMon
             using (Bitmap bitmap3 = new Bitmap(imgRepository.Images[imgRepository.Images.IndexOfKey("IconTrayRun")]))
             {
                 IntPtr src = bitmap3.GetHicon();
-                PersistTryIcon.Icon = System.Drawing.Icon.FromHandle(src);
-                PersistTryIcon.BalloonTipIcon = System.Windows.Forms.ToolTipIcon.Info;
-                PersistTryIcon.BalloonTipText =
+                PersistTrayIcon.Icon = System.Drawing.Icon.FromHandle(src);
+                PersistTrayIcon.BalloonTipIcon = System.Windows.Forms.ToolTipIcon.Info;
+                PersistTrayIcon.BalloonTipText =
                     "Il demone per il monitoraggio delle connessioni è in esecuzione. Servirsi del mouse per modificare le opzioni.";
-                PersistTryIcon.BalloonTipTitle = System.Windows.Forms.Application.ProductName;
-                PersistTryIcon.Text = System.Windows.Forms.Application.ProductName;
+                PersistTrayIcon.BalloonTipTitle = System.Windows.Forms.Application.ProductName;
+                PersistTrayIcon.Text = System.Windows.Forms.Application.ProductName;
                 // The balloon timeout is given in milliseconds.
-                PersistTryIcon.ShowBalloonTip(2500);
+                PersistTrayIcon.ShowBalloonTip(2500);
             }
 
 
@@ -568,7 +566,7 @@ namespace PersistentMon
                 {
                     // Mono's tray icon must leave while the display is still open, or its
                     // finalizer fails after the loop has ended.
-                    PersistTryIcon.Visible = false;
+                    PersistTrayIcon.Visible = false;
                     System.Windows.Forms.Application.ExitThread();
                     System.Windows.Forms.Application.Exit();
                 }
@@ -760,7 +758,7 @@ namespace PersistentMon
             mnuConnections.Items.Clear();
             mnuActiveConnections.Enabled = false;
             bgTryingToConnect.CancelAsync();
-            PersistTryIcon.Icon = step1;
+            PersistTrayIcon.Icon = step1;
             picOff.Visible = true;
             m_totalActiveConnection = 0;
             return true;
@@ -778,11 +776,11 @@ namespace PersistentMon
             }
             if (m_totalActiveConnection < mnuConnections.Items.Count)
             {
-                PersistTryIcon.Icon = (PersistTryIcon.Icon == step1) ? step2 : step1;
+                PersistTrayIcon.Icon = (PersistTrayIcon.Icon == step1) ? step2 : step1;
             }
             else
             {
-                PersistTryIcon.Icon = stepAllUp;
+                PersistTrayIcon.Icon = stepAllUp;
             }
         }
 

@@ -39,7 +39,7 @@ namespace PersistentMon.Tests
 
         Icon TrayIcon()
         {
-            return Field<NotifyIcon>(Program, "PersistTryIcon").Icon;
+            return Field<NotifyIcon>(Program, "PersistTrayIcon").Icon;
         }
 
         void StartMonitoring()

@@ -20,7 +20,7 @@ namespace PersistentMon.Tests
             Assert.AreEqual(new Rectangle(area.Width - 48, area.Height - 78, 48, 48), Program.Bounds);
             Assert.IsTrue(Program.Visible);
             Assert.AreSame(Program.picOff, Badge());
-            NotifyIcon tray = Field<NotifyIcon>(Program, "PersistTryIcon");
+            NotifyIcon tray = Field<NotifyIcon>(Program, "PersistTrayIcon");
             Assert.IsNotNull(tray.Icon);
             StringAssert.Contains("in esecuzione", tray.BalloonTipText);
         }
