@@ -61,7 +61,7 @@ namespace PersistentMon
             this.cmbVPN = new System.Windows.Forms.ComboBox();
             this.lblDisplayVPN = new System.Windows.Forms.Label();
             this.cmdClose = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.cmdReload = new System.Windows.Forms.Button();
             this.label4 = new System.Windows.Forms.Label();
             this.tabManageConn.SuspendLayout();
             this.tabPageAlert.SuspendLayout();
@@ -234,7 +234,7 @@ namespace PersistentMon
             0,
             0,
             0});
-            this.numRetryAlert.ValueChanged += new System.EventHandler(this.cmbAlertConn_SelectedIndexChanged);
+            this.numRetryAlert.ValueChanged += new System.EventHandler(this.numRetryAlert_ValueChanged);
             // 
             // lblDisplayNumRetry
             // 
@@ -255,7 +255,7 @@ namespace PersistentMon
             this.cmbAlertConn.Name = "cmbAlertConn";
             this.cmbAlertConn.Size = new System.Drawing.Size(309, 21);
             this.cmbAlertConn.TabIndex = 3;
-            this.cmbAlertConn.SelectedIndexChanged += new System.EventHandler(this.cmbAlertConn_SelectedIndexChanged_1);
+            this.cmbAlertConn.SelectedIndexChanged += new System.EventHandler(this.cmbAlertConn_SelectedIndexChanged);
             // 
             // label1
             // 
@@ -446,19 +446,19 @@ namespace PersistentMon
             this.cmdClose.UseVisualStyleBackColor = true;
             this.cmdClose.Click += new System.EventHandler(this.cmdClose_Click);
             // 
-            // button1
+            // cmdReload
             // 
-            this.button1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button1.Image = ((System.Drawing.Image)(resources.GetObject("button1.Image")));
-            this.button1.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.button1.Location = new System.Drawing.Point(271, 269);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(91, 36);
-            this.button1.TabIndex = 2;
-            this.button1.Text = "&Ricarica";
-            this.button1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.cmdReload.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cmdReload.Image = ((System.Drawing.Image)(resources.GetObject("cmdReload.Image")));
+            this.cmdReload.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.cmdReload.Location = new System.Drawing.Point(271, 269);
+            this.cmdReload.Name = "cmdReload";
+            this.cmdReload.Size = new System.Drawing.Size(91, 36);
+            this.cmdReload.TabIndex = 2;
+            this.cmdReload.Text = "&Ricarica";
+            this.cmdReload.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.cmdReload.UseVisualStyleBackColor = true;
+            this.cmdReload.Click += new System.EventHandler(this.cmdReload_Click);
             // 
             // label4
             // 
@@ -477,7 +477,7 @@ namespace PersistentMon
             this.ClientSize = new System.Drawing.Size(369, 317);
             this.Controls.Add(this.cmdClose);
             this.Controls.Add(this.label4);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.cmdReload);
             this.Controls.Add(this.tabManageConn);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.MaximizeBox = false;
@@ -529,7 +529,7 @@ namespace PersistentMon
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.Label lblDisplaySec;
         private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button cmdReload;
         private System.Windows.Forms.Label label4;
         private System.Windows.Forms.TextBox txtEmailAlert;
         private System.Windows.Forms.Label label5;

@@ -25,16 +25,10 @@ namespace PersistentMon
             txtEmail.Text = String.Empty;
             txtPassword.Text = String.Empty;
             txtServerSMTP.Text = String.Empty;
-            decimal val1;
-            decimal val2;
-            decimal val3;
-            val1 = numIntervalPromemoria.Minimum;
             // Each numeric box is reset to its Minimum because Value must stay within range.
-            numIntervalPromemoria.Value = val1;
-            val2 = numIntervalRetry.Minimum;
-            numIntervalRetry.Value = val2;
-            val3 = numRetryAlert.Minimum;
-            numRetryAlert.Value = val3;
+            numIntervalPromemoria.Value = numIntervalPromemoria.Minimum;
+            numIntervalRetry.Value = numIntervalRetry.Minimum;
+            numRetryAlert.Value = numRetryAlert.Minimum;
             // Save stays disabled until a connection's values are loaded again.
             cmdSaveConnOption.Enabled = false;
         }
@@ -204,13 +198,12 @@ namespace PersistentMon
             XmlNode node = m_xmlConf.SelectNodes("//conn").Item(cmbVPN.SelectedIndex);
             decimal intRetry = 0;
             String tmpStrBringUp;
-            decimal intRetrayPromemoria = 0;
-            bool fDiffParentConn = false;
+            decimal intPromemoria = 0;
+            bool fAlertDisabled = false;
 
             if (node != null && cmbVPN.SelectedIndex != -1)
             {
-                decimal tmpIntRetry = numIntervalRetry.Value;
-                if (!Decimal.TryParse(tmpIntRetry.ToString(), out intRetry))
+                if (!Decimal.TryParse(numIntervalRetry.Value.ToString(), out intRetry))
                 {
                     MessageBox.Show("Verificare che l'intervallo di retry sia un valore numerico!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
@@ -218,15 +211,13 @@ namespace PersistentMon
 
                 if (intRetry >= numIntervalRetry.Minimum && intRetry <= numIntervalRetry.Maximum)
                 {
-                    decimal tmpPromemoria = numIntervalPromemoria.Value;
-                    
-                    if (!Decimal.TryParse(tmpPromemoria.ToString(), out intRetrayPromemoria))
+                    if (!Decimal.TryParse(numIntervalPromemoria.Value.ToString(), out intPromemoria))
                     {
                         MessageBox.Show("Verificare che l'intervallo di visualizzazione promemoria sia un valore numerico!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
 
-                    if (intRetrayPromemoria >= numIntervalPromemoria.Minimum && intRetrayPromemoria <= numIntervalPromemoria.Maximum)
+                    if (intPromemoria >= numIntervalPromemoria.Minimum && intPromemoria <= numIntervalPromemoria.Maximum)
                     {
                         if (chkBringUp.Checked)
                         {
@@ -240,7 +231,7 @@ namespace PersistentMon
                         //Salvataggio in memoria dei valori
                         node.Attributes.Item(1).Value = tmpStrBringUp;
                         node.Attributes.Item(2).Value = intRetry.ToString();
-                        node.Attributes.Item(3).Value = intRetrayPromemoria.ToString();
+                        node.Attributes.Item(3).Value = intPromemoria.ToString();
 
                         // A connection in bring-up cannot also be the alert helper, so enabling
                         // bring-up switches alerts off. The helper text is matched by substring
@@ -253,7 +244,7 @@ namespace PersistentMon
                                 // both edits reach the file in one write. If the save fails, the
                                 // edits stay in memory.
                                 m_xmlConf.SelectSingleNode("//alert/active").InnerXml = "no";
-                                fDiffParentConn = true;
+                                fAlertDisabled = true;
                             }
                         }
 
@@ -263,7 +254,7 @@ namespace PersistentMon
                             // directory.
                             m_xmlConf.Save("VPN_confs.xml");
                             MessageBox.Show("Salvataggio eseguito con successo!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                            if (fDiffParentConn == true)
+                            if (fAlertDisabled == true)
                             {
                                 MessageBox.Show("L\'opzione per l\'invio degli alert è stata disabilitata in quanto la stessa connessione non può essere in bringup.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             }
@@ -291,11 +282,11 @@ namespace PersistentMon
             LoadVoiceFromXML();
         }
 
-        private void cmbAlertConn_SelectedIndexChanged(object sender, EventArgs e)
+        private void numRetryAlert_ValueChanged(object sender, EventArgs e)
         {
         }
 
-        private void cmbAlertConn_SelectedIndexChanged_1(object sender, EventArgs e)
+        private void cmbAlertConn_SelectedIndexChanged(object sender, EventArgs e)
         {
             // An alert needs its helper connection before it can be saved.
             cmdSaveAlertConn.Enabled = (cmbAlertConn.SelectedIndex != -1);
@@ -334,7 +325,7 @@ namespace PersistentMon
             buffer[length] = '\0';
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void cmdReload_Click(object sender, EventArgs e)
         {
             LoadVoiceFromXML();
         }

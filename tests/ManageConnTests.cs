@@ -90,7 +90,7 @@ namespace PersistentMon.Tests
             StringAssert.Contains("<conn name=\"Casa\" bringup=\"no\" retry=\"90\" reminder=\"180\" />", Config());
             StringAssert.Contains("<conn name=\"Ufficio\" bringup=\"no\" retry=\"30\" reminder=\"30\" />", Config());
 
-            Get<Button>("button1").PerformClick();
+            Get<Button>("cmdReload").PerformClick();
             Choose("Casa");
             Assert.AreEqual(90, Get<NumericUpDown>("numIntervalRetry").Value);
 
