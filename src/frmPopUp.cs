@@ -90,8 +90,6 @@ namespace PersistentMon
 		/// <param name="imageType"></param>	
 		public void StartHorizontalAnimation(int heightBase, ImagePopup imageType)
 		{
-			Screen myScreen = Screen.PrimaryScreen;
-
 			int X, MaxX;
 			System.Drawing.Point p = new System.Drawing.Point(0, 0);
 
